@@ -1,0 +1,8 @@
+namespace Valbeno.MobileApp.Lib
+{
+    public interface IAppVersionAndBuild
+    {
+        string GetVersionNumber();
+        string GetBuildNumber();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Valbeno.MobileApp.Lib
+{
+    interface IValbenoPage
+    {
+        void InitPage();
+    }
+}
