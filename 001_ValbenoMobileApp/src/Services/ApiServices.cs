@@ -18,7 +18,7 @@ namespace Valbeno.MobileApp.Services
 {
     public class ApiServices
     {
-        private string domainUrl = "http://203.0.113.62:121";
+        private string domainUrl = Environment.GetEnvironmentVariable("VALBENO_API_URL") ?? "http://203.0.113.62:121";
 
         public async Task<SmsResultModel> GetSMSVeriy(bool defaultCode = false)
         {

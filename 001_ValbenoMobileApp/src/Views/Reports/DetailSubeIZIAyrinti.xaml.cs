@@ -1,5 +1,3 @@
-using Valbeno.ViewModels.Tools;
-using Valbeno.ViewModels.Tools.WebViewModels;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

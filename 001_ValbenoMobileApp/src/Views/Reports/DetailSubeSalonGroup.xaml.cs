@@ -1,6 +1,3 @@
-using Valbeno.Business.Models.Reports;
-using Valbeno.MobileApp.ViewModels;
-using Valbeno.MobileApp.Views.Sales;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
