@@ -21,6 +21,7 @@ public class Host
     readonly HashSet<Picker> pickers = new();
     Dictionary<string, List<object>> names = new();
     Dictionary<ListView, List<(object Item, Cell Cell)>> rows = new();
+    List<Button> buttons = new();
     List<Page> shown = new();
     Application app;
 
@@ -181,6 +182,7 @@ public class Host
     {
         names = new Dictionary<string, List<object>>();
         rows = new Dictionary<ListView, List<(object, Cell)>>();
+        buttons = new List<Button>();
         foreach (var page in shown)
         {
             if (page is not ContentPage content)
@@ -236,6 +238,8 @@ public class Host
         };
         if (visible && line != null)
             Write(indent + line);
+        if (visible && element is Button shownButton)
+            buttons.Add(shownButton);
 
         if (element is ListView listView)
         {
@@ -322,7 +326,7 @@ public class Host
     string Tap(string name)
     {
         var button = Find<Button>(name)
-            ?? names.Values.SelectMany(x => x).OfType<Button>().FirstOrDefault(x => x.Text == name && x.IsVisible);
+            ?? buttons.FirstOrDefault(x => x.Text == name);
         if (button != null)
         {
             if (!button.IsEnabled)
