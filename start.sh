@@ -3,7 +3,7 @@
 # runs the app on the stand-in phone (003_ValbenoConsole) against it, and stops the service when the app ends.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build Valbeno.sln -v q -nologo -clp:NoSummary >&2
+build=$(dotnet build Valbeno.sln -nologo) || { echo "$build" >&2; exit 1; }
 url=http://127.0.0.1:5121
 dotnet stubs/ApiServer/bin/Debug/net10.0/Valbeno.ApiServer.dll --urls "$url" < /dev/null &
 server=$!
