@@ -1,5 +1,5 @@
 // Stand-in for the Acr.UserDialogs package (the phone's loading overlay), which no registry here serves.
-// Only the members the app calls: UserDialogs.Instance.Loading(...). While shown, the overlay writes its
+// Only the members the app calls: UserDialogs.Instance.Loading(...). When shown, the overlay writes its
 // title as one line to standard output; disposing it hides it.
 using System;
 
@@ -7,18 +7,14 @@ namespace Acr.UserDialogs
 {
     public enum MaskType
     {
-        None,
-        Clear,
         Black,
-        Gradient
+        Clear,
+        Gradient,
+        None
     }
 
     public interface IProgressDialog : IDisposable
     {
-        string Title { get; set; }
-        bool IsShowing { get; }
-        void Show();
-        void Hide();
     }
 
     public interface IUserDialogs
@@ -28,35 +24,23 @@ namespace Acr.UserDialogs
 
     public static class UserDialogs
     {
-        public static IUserDialogs Instance { get; set; } = new ConsoleUserDialogs();
+        public static IUserDialogs Instance { get; } = new ConsoleUserDialogs();
     }
 
     class ConsoleUserDialogs : IUserDialogs
     {
         public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null)
         {
-            var dialog = new ConsoleProgressDialog { Title = title };
             if (show)
-                dialog.Show();
-            return dialog;
+                Console.WriteLine(title);
+            return new ConsoleProgressDialog();
         }
     }
 
     class ConsoleProgressDialog : IProgressDialog
     {
-        public string Title { get; set; }
-        public bool IsShowing { get; private set; }
-
-        public void Show()
+        public void Dispose()
         {
-            if (IsShowing)
-                return;
-            IsShowing = true;
-            Console.WriteLine(Title);
         }
-
-        public void Hide() => IsShowing = false;
-
-        public void Dispose() => Hide();
     }
 }
