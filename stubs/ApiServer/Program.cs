@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using Microsoft.AspNetCore.DataProtection;
 using Valbeno.ViewModels;
 
 namespace Valbeno.ApiServer;
@@ -18,6 +19,9 @@ public static class ApiServer
         log ??= new ServerLog();
         var builder = WebApplication.CreateBuilder(args);
         builder.Logging.ClearProviders();
+        // Tokens are signed with keys kept beside the program, so a later run accepts the tokens an earlier one issued.
+        builder.Services.AddDataProtection().SetApplicationName("Valbeno.ApiServer")
+            .PersistKeysToFileSystem(new DirectoryInfo(Path.Combine(AppContext.BaseDirectory, "keys")));
         builder.Services.ConfigureHttpJsonOptions(o =>
         {
             o.SerializerOptions.PropertyNamingPolicy = null;
@@ -26,7 +30,7 @@ public static class ApiServer
         var app = builder.Build();
 
         var data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
-        var tokens = new ConcurrentDictionary<string, Kullanici>();
+        var tokens = app.Services.GetRequiredService<IDataProtectionProvider>().CreateProtector("WATokenService").ToTimeLimitedDataProtector();
 
         Kullanici User(HttpContext ctx) => (Kullanici)ctx.Items["user"];
         List<Firma> Firmalar(Kullanici user) => data.Firmalar.Where(f => user.Firmalar.Contains(f.FirmaId)).ToList();
@@ -38,9 +42,8 @@ public static class ApiServer
             if (form["grant_type"] != "password" || user == null)
                 return Results.Json(new Dictionary<string, string> { ["error"] = "invalid_grant", ["error_description"] = "The user name or password is incorrect." }, statusCode: 400);
 
-            var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
-            tokens[token] = user;
             const int expiresIn = 3600;
+            var token = tokens.Protect(user.KullaniciAdi, TimeSpan.FromSeconds(expiresIn));
             return Results.Json(new Dictionary<string, object>
             {
                 ["access_token"] = token,
@@ -51,13 +54,28 @@ public static class ApiServer
             });
         });
 
-        // Every /api call needs a token this server issued.
+        Kullanici Bearer(string header)
+        {
+            if (!header.StartsWith("Bearer "))
+                return null;
+            try
+            {
+                var userName = tokens.Unprotect(header.Substring(7));
+                return data.Kullanicilar.FirstOrDefault(u => u.KullaniciAdi == userName);
+            }
+            catch (Exception e) when (e is CryptographicException || e is FormatException)
+            {
+                return null;
+            }
+        }
+
+        // Every /api call needs an unexpired token this server issued, in this run or an earlier one.
         app.Use(async (ctx, next) =>
         {
             if (ctx.Request.Path.StartsWithSegments("/api"))
             {
-                var header = ctx.Request.Headers.Authorization.ToString();
-                if (!header.StartsWith("Bearer ") || !tokens.TryGetValue(header.Substring(7), out var user))
+                var user = Bearer(ctx.Request.Headers.Authorization.ToString());
+                if (user == null)
                 {
                     ctx.Response.StatusCode = 401;
                     return;

@@ -24,8 +24,9 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains("(btnGiris: GİRİŞ)", phone.Screen);
 
             phone.LogIn();
-            var again = new Phone(phone.SettingsFile);
+            var again = new Phone(phone.SettingsFile, Server.Start());
             Assert.Contains("== ŞUBELER ==", again.Screen);
+            Assert.Contains($"{Tl(1235)}", again.Screen);
             Assert.DoesNotContain("btnGiris", again.Screen);
         }
 
@@ -305,10 +306,14 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains($"lblToplam: {Tl(2305)}", screen);
             Assert.Equal($"{yesterday:yyyy-MM-dd} 00:00:00|{yesterday:yyyy-MM-dd} 23:59:59", Server.Log.Requests.Last().Parameters);
 
+            phone.Do($"date dtStart {yesterday.AddDays(-1):yyyy-MM-dd}", "tap btnSorgula");
             Assert.Contains($"lblToplam: {Tl(1235)}", phone.Do("tap btnBugun"));
+            Assert.Equal($"{DateTime.Today:yyyy-MM-dd} 00:00:00|{DateTime.Today:yyyy-MM-dd} 23:59:59", Server.Log.Requests.Last().Parameters);
+            phone.Do($"date dtEnd {DateTime.Today.AddDays(1):yyyy-MM-dd}");
             screen = phone.Do("tap btnDun");
             Assert.Contains($"dtStart <{yesterday:dd.MM.yyyy}>", screen);
             Assert.Contains($"lblToplam: {Tl(2305)}", screen);
+            Assert.Equal($"{yesterday:yyyy-MM-dd} 00:00:00|{yesterday:yyyy-MM-dd} 23:59:59", Server.Log.Requests.Last().Parameters);
         }
 
         [Theory]

@@ -14,13 +14,14 @@ namespace Valbeno.MobileApp.Tests
     static class Server
     {
         public static readonly ServerLog Log = new ServerLog();
-        public static readonly string Url;
+        public static readonly string Url = Start();
 
-        static Server()
+        /// <summary>Starts an instance as a new run of the program would, and answers its address.</summary>
+        public static string Start()
         {
             var app = ApiServer.ApiServer.Build(new[] { "--urls", "http://127.0.0.1:0" }, Log);
             app.StartAsync().GetAwaiter().GetResult();
-            Url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            return app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
         }
     }
 
@@ -34,11 +35,11 @@ namespace Valbeno.MobileApp.Tests
         public string Screen { get; private set; }
         readonly Host host;
 
-        public Phone(string settingsFile = null)
+        public Phone(string settingsFile = null, string serverUrl = null)
         {
             SettingsFile = settingsFile ?? Path.Combine(Path.GetTempPath(), $"valbeno-{Guid.NewGuid()}.json");
             Environment.SetEnvironmentVariable("VALBENO_SETTINGS", SettingsFile);
-            Environment.SetEnvironmentVariable("VALBENO_API_URL", Server.Url);
+            Environment.SetEnvironmentVariable("VALBENO_API_URL", serverUrl ?? Server.Url);
             host = MainActivity.Start(null);
             Screen = host.Execute("show");
         }

@@ -43,6 +43,9 @@ namespace Valbeno.MobileApp.Views.Tools
             Settings.FilterStart = DateTime.Now.ToLocalTime().AddDays(-1);
             Settings.FilterEnd = DateTime.Now.ToLocalTime().AddDays(-1);
             
+            // The limits follow the new range first, so neither date is held at the old range's limit.
+            dtStart.MaximumDate = Settings.FilterEnd;
+            dtEnd.MinimumDate = Settings.FilterStart;
             dtStart.Date = Settings.FilterStart;
             dtEnd.Date = Settings.FilterEnd;
 
@@ -59,6 +62,9 @@ namespace Valbeno.MobileApp.Views.Tools
             Settings.FilterStart = DateTime.Now.ToLocalTime();
             Settings.FilterEnd = DateTime.Now.ToLocalTime();
 
+            // The limits follow the new range first, so neither date is held at the old range's limit.
+            dtStart.MaximumDate = Settings.FilterEnd;
+            dtEnd.MinimumDate = Settings.FilterStart;
             dtStart.Date = Settings.FilterStart;
             dtEnd.Date = Settings.FilterEnd;
 
