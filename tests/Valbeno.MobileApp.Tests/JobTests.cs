@@ -26,7 +26,7 @@ namespace Valbeno.MobileApp.Tests
             phone.LogIn();
             var again = new Phone(phone.SettingsFile, Server.Start());
             Assert.Contains("== ŞUBELER ==", again.Screen);
-            Assert.Contains($"{Tl(1235)}", again.Screen);
+            Assert.Contains(Tl(1235), again.Screen);
             Assert.DoesNotContain("btnGiris", again.Screen);
         }
 
