@@ -115,7 +115,7 @@ public class Host
                 context.Post(_ => action(), null);
             for (int round = 0; round < 20; round++)
             {
-                if (!context.RunUntilIdle(Timeout))
+                if (!context.RunUntilIdle(Timeout, UpdateShownPages))
                     Write("(still waiting for the app)");
                 if (!UpdateShownPages())
                     break;

@@ -30,8 +30,11 @@ public class UiContext : SynchronizationContext
         queue.Add((_ => { }, null));
     }
 
-    /// <summary>Runs posted work until no async handler is pending; false when the wait timed out.</summary>
-    public bool RunUntilIdle(TimeSpan timeout)
+    /// <summary>
+    /// Runs posted work until no async handler is pending; false when the wait timed out. While the app awaits,
+    /// idle brings the screen up to date (as a renderer would) and answers whether it changed.
+    /// </summary>
+    public bool RunUntilIdle(TimeSpan timeout, Func<bool> idle)
     {
         var deadline = DateTime.UtcNow + timeout;
         while (true)
@@ -40,6 +43,8 @@ public class UiContext : SynchronizationContext
                 item.Callback(item.State);
             if (Volatile.Read(ref operations) <= 0)
                 return true;
+            if (idle())
+                continue;
             var left = deadline - DateTime.UtcNow;
             if (left <= TimeSpan.Zero || !queue.TryTake(out var next, left))
                 return false;

@@ -61,6 +61,8 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains("lblHata: Kullanıcı adı ve/veya şifre boş geçilemez!", phone.Do($"type Email {Ahmet}", "tap btnGiris"));
             Assert.Contains("lblHata: Hatalı Kullanıcı Adı/Şifre!", phone.EnterPassword(Ahmet, "yanlis"));
             Assert.Contains("(btnGiris: GİRİŞ)", phone.Screen);
+            // A sign-in answer with an empty body
+            Assert.Contains("lblHata: Giriş Başarısız!", new Phone(serverUrl: Server.Url + "/yok").EnterPassword(Ahmet, AhmetPassword));
         }
 
         [Fact]
@@ -123,6 +125,10 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains($"1 Şube - {Tl(1510)}", screen);
 
             Assert.Contains("[1] Deniz Mutfağı | Şube Sayısı: 1 | \uf00c", phone.Do("select MenuItemsListView 0", "refresh lstFirmalar"));
+            LoseService();
+            screen = phone.Do("select MenuItemsListView 0", "refresh lstFirmalar");
+            Assert.Contains("== FİRMALAR ==", screen);
+            Assert.DoesNotContain("Lezzet Dünyası", screen);
         }
 
         [Fact]
@@ -134,10 +140,18 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains($"HasilatBilgi: 3 Şube - {Tl(3215)}", screen);
             Assert.Matches($@"\[0\] Kadıköy \| {DateTime.Today:dd.MM.yyyy} [0-9:]+ \| {Tl(1235)}", screen);
             Assert.Contains($"[1] Beşiktaş | {DateTime.Today:dd.MM.yyyy}", phone.Do("tap YENİLE"));
+            var token = Settings.AccessToken;
+            Settings.AccessTokenExpired = DateTime.UtcNow;
+            phone.Do("tap YENİLE");
+            Assert.NotEqual(token, Settings.AccessToken);
 
             screen = phone.Do("select lstSubeler 2");
             Assert.Contains("ALERT ŞUBE KAPALI: Şube kapalı olduğundan gerçek zamanlı rapor sorgulaması yapılamaz! [Tamam]", screen);
             Assert.Contains("== ŞUBELER ==", screen);
+
+            LoseService();
+            Assert.Contains("ALERT HATA: ", phone.Do("select MenuItemsListView 1"));
+            Assert.Contains("ALERT HATA: ", phone.Do("tap YENİLE"));
         }
 
         [Fact]
@@ -152,6 +166,10 @@ namespace Valbeno.MobileApp.Tests
             Assert.Contains($"lblRaporBaslik: {"Hasılat".ToUpper()}", screen);
 
             Assert.Contains("[2] Üsküdar", phone.Do("select MenuItemsListView 0"));
+            LoseService();
+            screen = phone.Do("select lstSubeler 0");
+            Assert.Contains("lblHasilat: MİKTAR", screen);
+            Assert.DoesNotContain("[1] Hasılat", screen);
         }
 
         [Fact]
@@ -217,6 +235,10 @@ namespace Valbeno.MobileApp.Tests
             screen = phone.Do("tap btnOdenmez");
             Assert.Contains($"== Burak Şahin (%100) | {Tl(200)} ==", screen);
             Assert.Contains("(ÖDENMEZ)", screen);
+            // Yesterday has no ödenmez rows.
+            screen = phone.Do("tap btnDun");
+            Assert.Contains($"lblMiktarToplam: {Tl(2305)}", screen);
+            Assert.DoesNotContain("ÖDENMEZ", screen);
         }
 
         [Fact]
@@ -232,9 +254,15 @@ namespace Valbeno.MobileApp.Tests
         [Fact]
         public void PerformansShowsCountsRevenueAndRatios()
         {
-            var screen = new Phone().OpenReport(4);
+            var phone = new Phone();
+            var screen = phone.OpenReport(4);
             Assert.Contains($"| 6 | {18:n} | {Tl(1235)}", screen);
             Assert.Contains($"| {Tl(205.83m)} | {Tl(68.61m)} | {3:n}", screen);
+
+            LoseService();
+            screen = phone.Do("select MenuItemsListView 4");
+            Assert.Contains("ALERT HATA: ", screen);
+            Assert.Contains("lblRaporBaslik: PERFORMANS", screen);
         }
 
         [Fact]
@@ -272,6 +300,10 @@ namespace Valbeno.MobileApp.Tests
             screen = phone.Do("tap btnOdenmez");
             Assert.Contains($"lblMiktarToplam: {Tl(200)}", screen);
             Assert.Contains("(ÖDENMEZ)", screen);
+            // Yesterday has no ödenmez rows.
+            screen = phone.Do("tap btnDun");
+            Assert.Contains($"lblMiktarToplam: {Tl(2305)}", screen);
+            Assert.DoesNotContain("ÖDENMEZ", screen);
         }
 
         [Fact]

@@ -51,6 +51,9 @@ namespace Valbeno.MobileApp.Tests
             return Screen;
         }
 
+        /// <summary>The phone loses the web service: pages made from now on reach nothing.</summary>
+        public static void LoseService() => Environment.SetEnvironmentVariable("VALBENO_API_URL", "http://127.0.0.1:1");
+
         public string EnterPassword(string user, string password) =>
             Do($"type Email {user}", $"type Password {password}", "tap btnGiris");
 

@@ -33,9 +33,9 @@ namespace Valbeno.MobileApp.Services
 
             var smsResult = await GetAsync($"SMSVerifyWA");
 
-            var content = await smsResult.Content.ReadAsStringAsync();
+            var content = smsResult == null ? "" : await smsResult.Content.ReadAsStringAsync();
 
-            var smsResultModel = JsonConvert.DeserializeObject<SmsResultModel>(content);
+            var smsResultModel = JsonConvert.DeserializeObject<SmsResultModel>(content) ?? new SmsResultModel();
 
             SMSResult.SmsResultModel = smsResultModel;
 
@@ -59,7 +59,7 @@ namespace Valbeno.MobileApp.Services
         public async Task<bool> GetAuthorizedReports()
         {
             var result = await GetAsync($"ReportWA");
-            var content = await result.Content.ReadAsStringAsync();
+            var content = result == null ? "" : await result.Content.ReadAsStringAsync();
             var model = JsonConvert.DeserializeObject<List<AvailableMobileReportModel>>(content);
 
             if (model != null && model.Count > 0)
@@ -77,7 +77,7 @@ namespace Valbeno.MobileApp.Services
         public async Task<List<UserFirmaYetkiViewModel>> GetYetkiliFirmalar()
         {
             var result = await GetAsync($"FirmaWA");
-            var content = await result.Content.ReadAsStringAsync();
+            var content = result == null ? "" : await result.Content.ReadAsStringAsync();
             var model = JsonConvert.DeserializeObject<List<FirmaKullaniciYetkiModel>>(content);
 
             if (model == null)
@@ -101,7 +101,7 @@ namespace Valbeno.MobileApp.Services
         public async Task<FirmaModel> GetFirmaBilgileri()
         {
             var result = await GetAsync($"SubeHasilatWA/{Settings.FirmaId}");
-            var content = await result.Content.ReadAsStringAsync();
+            var content = result == null ? "" : await result.Content.ReadAsStringAsync();
             var returnModel = JsonConvert.DeserializeObject<FirmaModel>(content);
 
             if (returnModel == null)
@@ -156,7 +156,7 @@ namespace Valbeno.MobileApp.Services
             {
                 token.Hata = "Kullanıcı adı ve şifre girilmelidir!";
             }
-            else if (Settings.AccessTokenExpired <= DateTime.Now.ToUniversalTime().AddSeconds(-30))
+            else if (Settings.AccessTokenExpired <= DateTime.Now.ToUniversalTime().AddSeconds(30))
             {
                 try
                 {
@@ -175,10 +175,9 @@ namespace Valbeno.MobileApp.Services
                         {
                             var response = AsyncHelpers.RunSync(() => client.PostAsync(domainUrl + "/WATokenService", content));
 
-                            token.StatusCode = response.StatusCode;
-
                             var responsString = AsyncHelpers.RunSync(() => response.Content.ReadAsStringAsync());
-                            token = JsonConvert.DeserializeObject<TokenModel>(responsString);
+                            token = JsonConvert.DeserializeObject<TokenModel>(responsString) ?? new TokenModel();
+                            token.StatusCode = response.StatusCode;
                             try
                             {
                                 if (response.IsSuccessStatusCode && !string.IsNullOrEmpty(token.AccessToken))

@@ -34,10 +34,17 @@ namespace Valbeno.MobileApp.Views
         {
             await GetSubeHasilatDetay();
 
-            var firma = await _apiServices.GetFirmaBilgileri();
-            // Only online branches can be picked.
-            SubePicker.ItemsSource = firma.Subeler.Where(x => x.Online).ToList();
-            SubePicker.ItemDisplayBinding = new Binding(nameof(SubeHasilatModel.SubeAdi));
+            try
+            {
+                var firma = await _apiServices.GetFirmaBilgileri();
+                // Only online branches can be picked.
+                SubePicker.ItemsSource = firma.Subeler.Where(x => x.Online).ToList();
+                SubePicker.ItemDisplayBinding = new Binding(nameof(SubeHasilatModel.SubeAdi));
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
         }
 
         public DetailSubeHasilat(SubeDetayPageModel model)

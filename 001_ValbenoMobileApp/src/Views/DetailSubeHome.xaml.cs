@@ -18,9 +18,8 @@ namespace Valbeno.MobileApp.Views
         {
             InitializeComponent();
             Title = model.SubeHasilatModel.SubeAdi;
-            // Hasilat.Value throws when Hasilat is null; the "n" format adds group separators and
-            // two decimals.
-            lblHasilat.Text = $"MİKTAR : {model.SubeHasilatModel.Hasilat.Value:n} ₺";
+            // A missing revenue shows 0; the "n" format adds group separators and two decimals.
+            lblHasilat.Text = $"MİKTAR : {model.SubeHasilatModel.Hasilat ?? 0:n} ₺";
             // A missing last-update time shows "-" and not an empty date.
             lblSonGuncelleme.Text = $"SON VERİ TARİHİ : {(model.SubeHasilatModel.SonGuncelleme.HasValue ? model.SubeHasilatModel.SonGuncelleme.Value.ToString("dd.MM.yyyy HH:mm") : "-")}";
         }

@@ -19,17 +19,24 @@ namespace Valbeno.MobileApp.Views
         SubeDetayPageModel _model = new SubeDetayPageModel();
         /// <summary>
         /// Runs from the constructor as async void, so the report is fetched before the branch list
-        /// loads and the constructor returns before either finishes; an exception thrown here after
-        /// the first await is not observed by any caller.
+        /// loads and the constructor returns before either finishes; no caller observes an
+        /// exception here, so a failure is shown as an alert.
         /// </summary>
         private async void Init()
         {
             await GetRapor();
-            var firmaBilgileri = await _apiServices.GetFirmaBilgileri();
-            // Only online branches are offered, because the report is requested from the branch
-            // itself.
-            SubePicker.ItemsSource = firmaBilgileri.Subeler.Where(x => x.Online).ToList();
-            SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            try
+            {
+                var firmaBilgileri = await _apiServices.GetFirmaBilgileri();
+                // Only online branches are offered, because the report is requested from the branch
+                // itself.
+                SubePicker.ItemsSource = firmaBilgileri.Subeler.Where(x => x.Online).ToList();
+                SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
         }
 
         public DetailSubeIZI()

@@ -26,10 +26,17 @@ namespace Valbeno.MobileApp.Views
         {
             // Runs each time the page appears, so returning to it reloads the report.
             await GetSubePerformansDetay();
-            var firmaBilgileri = await _apiServices.GetFirmaBilgileri();
-            // The picker lists only branches marked online.
-            SubePicker.ItemsSource = firmaBilgileri.Subeler.Where(x => x.Online == true).ToList();
-            SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            try
+            {
+                var firmaBilgileri = await _apiServices.GetFirmaBilgileri();
+                // The picker lists only branches marked online.
+                SubePicker.ItemsSource = firmaBilgileri.Subeler.Where(x => x.Online == true).ToList();
+                SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
         }
         public DetailSubePerformans(SubeDetayPageModel model)
         {
@@ -78,6 +85,9 @@ namespace Valbeno.MobileApp.Views
         {
             var selected = (Picker)sender;
             SubeHasilatModel subeHasilatModel = selected.SelectedItem as SubeHasilatModel;
+            // Replacing ItemsSource on a later appearance clears the selection with no item.
+            if (subeHasilatModel == null)
+                return;
             // Only the branch id changes, so the same report is fetched for the newly picked
             // branch.
             _model.SubeHasilatModel.SubeId = subeHasilatModel.SubeId;

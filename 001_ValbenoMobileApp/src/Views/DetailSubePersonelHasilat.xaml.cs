@@ -36,9 +36,16 @@ namespace Valbeno.MobileApp.Views
             // branch request fails.
             await GetRapor();
 
-            var firmaDetail = await _apiServices.GetFirmaBilgileri();
-            SubePicker.ItemsSource = firmaDetail.Subeler.Where(x => x.Online).ToList();
-            SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            try
+            {
+                var firmaDetail = await _apiServices.GetFirmaBilgileri();
+                SubePicker.ItemsSource = firmaDetail.Subeler.Where(x => x.Online).ToList();
+                SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
 
         }
 
@@ -60,11 +67,13 @@ namespace Valbeno.MobileApp.Views
                     this.data = await _apiServices.GetMobileReportResult<List<SubeHasilatPersonelOdemeModel>>(request);
                     // The first bind always shows paid sales, so the button states below match:
                     // HASILAT disabled, ÖDENMEZ enabled.
+                    this.lblRaporBaslik.Text = _model.ReportModel.Title.ToUpper();
                     this.BindTable(this.data.Where(x => !x.ODENMEZ).ToList());
 
 
                     // The toggle buttons appear only when the result holds at least one unpaid
                     // row; otherwise the page stays on paid sales with no way to switch.
+                    this.pnlButtons.IsVisible = false;
                     if (this.data.Any(x => x.ODENMEZ))
                     {
                         this.pnlButtons.IsVisible = true;

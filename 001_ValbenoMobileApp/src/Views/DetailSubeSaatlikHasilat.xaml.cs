@@ -28,10 +28,17 @@ namespace Valbeno.MobileApp.Views
         protected override async void OnAppearing()
         {
             await GetSubeSaatlikHasilatDetay();
-            var values = await _apiServices.GetFirmaBilgileri();
-            // Only online branches are offered.
-            SubePicker.ItemsSource = values.Subeler.Where(x => x.Online).ToList();
-            SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            try
+            {
+                var values = await _apiServices.GetFirmaBilgileri();
+                // Only online branches are offered.
+                SubePicker.ItemsSource = values.Subeler.Where(x => x.Online).ToList();
+                SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
         }
 
         public DetailSubeSaatlikHasilat(SubeDetayPageModel model)
@@ -134,6 +141,9 @@ namespace Valbeno.MobileApp.Views
         {
             var picker = (Picker)sender;
             var subeModel = picker.SelectedItem as SubeHasilatModel;
+            // Replacing ItemsSource on a later appearance clears the selection with no item.
+            if (subeModel == null)
+                return;
             // Changing SubeId on the shared model redirects every later query to the picked
             // branch.
             _model.SubeHasilatModel.SubeId = subeModel.SubeId;

@@ -33,15 +33,21 @@ namespace Valbeno.MobileApp.Views
         protected async override void OnAppearing()
         {
             // The report is loaded before the branch list. A failure in GetFirmaBilgileri
-            // therefore leaves the report shown but the branch picker empty, because this handler
-            // has no catch.
+            // therefore leaves the report shown but the branch picker empty, after an alert.
             await GetSubeUrunOdenmezAdetMiktar();
 
-            var firma = await _apiServices.GetFirmaBilgileri();
-            // Only online branches can be chosen, since the report is requested from the branch
-            // itself.
-            SubePicker.ItemsSource = firma.Subeler.Where(x => x.Online).ToList();
-            SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            try
+            {
+                var firma = await _apiServices.GetFirmaBilgileri();
+                // Only online branches can be chosen, since the report is requested from the branch
+                // itself.
+                SubePicker.ItemsSource = firma.Subeler.Where(x => x.Online).ToList();
+                SubePicker.ItemDisplayBinding = new Binding("SubeAdi");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("HATA", ex.ToString(), "Tamam");
+            }
         }
 
         private async System.Threading.Tasks.Task<bool> GetSubeUrunOdenmezAdetMiktar()
@@ -65,11 +71,12 @@ namespace Valbeno.MobileApp.Views
                     // Rows whose DURUM contains "Ödenmez" are complimentary items. Every reload
                     // opens on the regular view, and the two buttons below switch between the two
                     // subsets of the same data without another request.
+                    lblRaporBaslik.Text = _model.ReportModel.Title.ToUpper();
                     BindTable(data.Where(x => !x.DURUM.Contains("Ödenmez")).ToList());
 
-                    // The button panel is only turned on here, never turned off. After switching
-                    // to a branch or date with no complimentary rows, the panel stays visible with
-                    // whatever state it last had.
+                    // The button panel is hidden first, so it shows only for a result with
+                    // complimentary rows, and then in the regular view's state.
+                    pnlButtons.IsVisible = false;
                     if (data.Any(x => x.DURUM.Contains("Ödenmez")))
                     {
                         pnlButtons.IsVisible = true;

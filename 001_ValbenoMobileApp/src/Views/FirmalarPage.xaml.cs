@@ -25,9 +25,17 @@ namespace Valbeno.MobileApp.Views
             // fetch returns or throws.
             using (UserDialogs.Instance.Loading("Firmalar Yükleniyor..."))
             {
-                List<UserFirmaYetkiViewModel> firmalar = await _apiServices.GetYetkiliFirmalar();
-                lstFirmalar.ItemsSource = firmalar;
-                return true;
+                try
+                {
+                    List<UserFirmaYetkiViewModel> firmalar = await _apiServices.GetYetkiliFirmalar();
+                    lstFirmalar.ItemsSource = firmalar;
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("HATA", ex.ToString(), "Tamam");
+                    return false;
+                }
             }
         }
 
@@ -54,8 +62,8 @@ namespace Valbeno.MobileApp.Views
         private async void lstFirmalar_Refreshing(object sender, EventArgs e)
         {
             bool result = await GetFirmalar();
-            // EndRefresh runs only after the reload finishes; if it throws, the refresh spinner
-            // stays visible.
+            // EndRefresh runs only after the reload finishes; a failed reload is shown as an alert
+            // first.
             lstFirmalar.EndRefresh();
         }
 

@@ -24,12 +24,20 @@ namespace Valbeno.MobileApp.Views
             // Disposing the loading dialog hides it, even when the call throws.
             using (UserDialogs.Instance.Loading("Şubeler Yükleniyor..."))
             {
-                var data = await _apiServices.GetFirmaBilgileri();
-                lstSubeler.ItemsSource = data.Subeler;
-                FirmaAdi.Text = data.FirmaAdi.ToUpper();
-                // A null ToplamHasilat is shown as 0.
-                HasilatBilgi.Text = $"{data.Subeler.Count} Şube - {data.ToplamHasilat ?? 0:n} ₺";
-                return true;
+                try
+                {
+                    var data = await _apiServices.GetFirmaBilgileri();
+                    lstSubeler.ItemsSource = data.Subeler;
+                    FirmaAdi.Text = data.FirmaAdi.ToUpper();
+                    // A null ToplamHasilat is shown as 0.
+                    HasilatBilgi.Text = $"{data.Subeler.Count} Şube - {data.ToplamHasilat ?? 0:n} ₺";
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("HATA", ex.ToString(), "Tamam");
+                    return false;
+                }
             }
         }
 
@@ -48,18 +56,16 @@ namespace Valbeno.MobileApp.Views
             else
             {
                 await Navigation.PushModalAsync(new SubeDetayPage(selSube));
-                // Clearing the selection lets the same branch be chosen again after the modal
-                // closes; the offline path leaves it selected, so tapping that branch again raises
-                // no new event.
-                lstSubeler.SelectedItem = null;
             }
+            // Clearing the selection lets the same branch be chosen again, after the modal closes
+            // or after the alert.
+            lstSubeler.SelectedItem = null;
 
         }
 
         /// <summary>
         /// Also wired to the YENİLE button's Clicked event; EndRefresh then only clears the pull
-        /// spinner if one is showing. If GetSubeler throws, EndRefresh is skipped and the exception
-        /// escapes an async void handler.
+        /// spinner if one is showing. GetSubeler shows its own failure, so EndRefresh always runs.
         /// </summary>
         private async void LstSubeler_Refreshing(object sender, EventArgs e)
         {
