@@ -29,8 +29,8 @@ namespace Valbeno.MobileApp
         {
             // MainPage is set before InitPage runs, so whatever InitPage does happens on a page
             // that is already the application's root.
-            IValbenoPage loginPage = new LoginPage();
-            MainPage = (Page)loginPage;
+            var loginPage = new LoginPage();
+            MainPage = loginPage;
             loginPage.InitPage();
             // Both filter bounds start at the current moment, so reports open limited to today
             // until the user changes the range.

@@ -67,17 +67,15 @@ namespace Valbeno.MobileApp.Views
                 {
                     var start = Settings.FilterStart;
                     var end = Settings.FilterEnd;
-                    var sonuc = await _apiServices.GetMobileReportResult<List<SubeIZIModel>>(
+                    // Summary and detail views are both built from this field, so switching views
+                    // never triggers a new request.
+                    data = await _apiServices.GetMobileReportResult<List<SubeIZIModel>>(
                         new CreateRequestWAModel
                         {
                             MobileReportId = _model.ReportModel.Id,
                             Parameters = $"{start.Date.ToString("yyyy-MM-dd 00:00:00")}|{end.Date.ToString("yyyy-MM-dd 23:59:59")}",
                             SubeId = _model.SubeHasilatModel.SubeId,
                         });
-                    // Summary and detail views are both built from this field, so switching views
-                    // never triggers a new request.
-                    data = sonuc;
-
                     // After every fetch the page returns to the summary view, whichever view was
                     // showing before.
                     pnlOzet.Bind(new List<IziOzetModel>

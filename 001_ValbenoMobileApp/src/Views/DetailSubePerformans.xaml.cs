@@ -58,13 +58,12 @@ namespace Valbeno.MobileApp.Views
                     // Parameters are the start and end joined by "|". Both are cut to the date, so
                     // the range covers whole days: the start is at 00:00:00 and the end at
                     // 23:59:59 of the end day.
-                    List<SubePerformansModel> result = await _apiServices.GetMobileReportResult<List<SubePerformansModel>>(new CreateRequestWAModel
+                    data = await _apiServices.GetMobileReportResult<List<SubePerformansModel>>(new CreateRequestWAModel
                     {
                         MobileReportId = _model.ReportModel.Id,
                         Parameters = $"{startDate.Date.ToString("yyyy-MM-dd 00:00:00")}|{endDate.Date.ToString("yyyy-MM-dd 23:59:59")}",
                         SubeId = _model.SubeHasilatModel.SubeId,
                     });
-                    data = result;
                     lblHeader.Text = "DEĞERLER";
                     lblHeaderYeni.Text = "ORANLAR";
                     // Both lists share the same result. The first shows counts and revenue, the

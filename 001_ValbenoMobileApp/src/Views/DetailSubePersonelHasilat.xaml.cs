@@ -51,7 +51,7 @@ namespace Valbeno.MobileApp.Views
 
         private async Task<bool> GetRapor()
         {
-            using (var a = UserDialogs.Instance.Loading("Şubeden Rapor Bekleniyor..."))
+            using (UserDialogs.Instance.Loading("Şubeden Rapor Bekleniyor..."))
             {
                 try
                 {

@@ -61,13 +61,12 @@ namespace Valbeno.MobileApp.Views
 			{
 				try
 				{
-					var result = await _apiServices.GetMobileReportResult<List<SubeSalonModel>>(new CreateRequestWAModel
+					data = await _apiServices.GetMobileReportResult<List<SubeSalonModel>>(new CreateRequestWAModel
 					{
 						MobileReportId = _model.ReportModel.Id,
 						Parameters = "",
 						SubeId = _model.SubeHasilatModel.SubeId
 					});
-					data = result;
 					// Each button shows the full sum for its type, whichever list is selected. TIP
 					// must match these literals exactly, case and Turkish characters included, or
 					// a row counts toward no button.

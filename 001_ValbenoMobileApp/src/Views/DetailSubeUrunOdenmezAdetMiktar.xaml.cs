@@ -1,9 +1,11 @@
+using Acr.UserDialogs;
 using Valbeno.MobileApp.Helpers;
 using Valbeno.MobileApp.Services;
 using Valbeno.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -50,12 +52,12 @@ namespace Valbeno.MobileApp.Views
             }
         }
 
-        private async System.Threading.Tasks.Task<bool> GetSubeUrunOdenmezAdetMiktar()
+        private async Task<bool> GetSubeUrunOdenmezAdetMiktar()
         {
             // The loading dialog is disposed when the using block ends, whether the request
             // succeeds or fails. The method always returns true, even when an error alert was
             // shown.
-            using (Acr.UserDialogs.UserDialogs.Instance.Loading("Şubeden Rapor Bekleniyor...", default(Action), null, true, null))
+            using (UserDialogs.Instance.Loading("Şubeden Rapor Bekleniyor...", null, null, true))
             {
                 try
                 {
@@ -65,8 +67,7 @@ namespace Valbeno.MobileApp.Views
                     // The range runs from midnight of the start day to 23:59:59 of the end day,
                     // sent as one "start|end" string. For example, a filter from 1 to 3 March
                     // becomes "…-03-01 00:00:00|…-03-03 23:59:59".
-                    var items = await _apiServices.GetMobileReportResult<List<SubeUrunOdenmezAdetMiktarModel>>(new CreateRequestWAModel { MobileReportId = _model.ReportModel.Id, Parameters = string.Format("{0}|{1}", start.Date.ToString("yyyy-MM-dd 00:00:00"), end.Date.ToString("yyyy-MM-dd 23:59:59")), SubeId = _model.SubeHasilatModel.SubeId });
-                    data = items;
+                    data = await _apiServices.GetMobileReportResult<List<SubeUrunOdenmezAdetMiktarModel>>(new CreateRequestWAModel { MobileReportId = _model.ReportModel.Id, Parameters = string.Format("{0}|{1}", start.Date.ToString("yyyy-MM-dd 00:00:00"), end.Date.ToString("yyyy-MM-dd 23:59:59")), SubeId = _model.SubeHasilatModel.SubeId });
 
                     // Rows whose DURUM contains "Ödenmez" are complimentary items. Every reload
                     // opens on the regular view, and the two buttons below switch between the two
@@ -102,14 +103,14 @@ namespace Valbeno.MobileApp.Views
             // from an earlier load or from the other view.
             groupList = new List<UrunTipiOdenmezGroup>();
 
-            var mg = list.Sum(x => x.MIKTAR);
+            var toplamMiktar = list.Sum(x => x.MIKTAR);
 
             foreach (var urunTipi in groups)
             {
-                // Each group gets the grand amount total mg as well as its own count and amount
-                // subtotals. mg is summed over the list passed in, so the complimentary view uses
-                // the complimentary total.
-                var group = new UrunTipiOdenmezGroup(urunTipi.ToUpper(), list.Where(a => a.URUN_TIPI == urunTipi).Sum(a => a.ADET), list.Where(a => a.URUN_TIPI == urunTipi).Sum(a => a.MIKTAR), mg);
+                // Each group gets the grand amount total toplamMiktar as well as its own count and
+                // amount subtotals. toplamMiktar is summed over the list passed in, so the
+                // complimentary view uses the complimentary total.
+                var group = new UrunTipiOdenmezGroup(urunTipi.ToUpper(), list.Where(a => a.URUN_TIPI == urunTipi).Sum(a => a.ADET), list.Where(a => a.URUN_TIPI == urunTipi).Sum(a => a.MIKTAR), toplamMiktar);
                 group.AddRange(list.Where(a => a.URUN_TIPI == urunTipi).ToList());
                 groupList.Add(group);
             }
@@ -117,7 +118,7 @@ namespace Valbeno.MobileApp.Views
             lstData.ItemsSource = groupList;
 
             lblAdetToplam.Text = string.Format("{0:n}", list.Sum(x => x.ADET));
-            lblMiktarToplam.Text = string.Format("{0:n} ₺", mg);
+            lblMiktarToplam.Text = string.Format("{0:n} ₺", toplamMiktar);
 
             picker.ItemsSource = groupList;
             picker.ItemDisplayBinding = new Binding("UrunTipiAdi");

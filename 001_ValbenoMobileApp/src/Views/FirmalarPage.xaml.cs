@@ -61,7 +61,7 @@ namespace Valbeno.MobileApp.Views
 
         private async void lstFirmalar_Refreshing(object sender, EventArgs e)
         {
-            bool result = await GetFirmalar();
+            await GetFirmalar();
             // EndRefresh runs only after the reload finishes; a failed reload is shown as an alert
             // first.
             lstFirmalar.EndRefresh();

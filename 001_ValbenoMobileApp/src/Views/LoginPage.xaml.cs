@@ -35,7 +35,7 @@ namespace Valbeno.MobileApp.Views
                 TokenModel tokenModel = _apiServices.GetToken(Email.Text, Password.Text);
                 if (tokenModel != null && tokenModel.IsActive)
                 {
-                    SmsResultModel smsResultModel = await _apiServices.GetSMSVeriy(tokenModel.PassSmsControl);
+                    await _apiServices.GetSMSVeriy(tokenModel.PassSmsControl);
                     if (SMSResult.SmsResultModel.IsSuccess == false)
                     {
                         if (string.IsNullOrWhiteSpace(SMSResult.SmsResultModel.Result) == false)
@@ -96,7 +96,7 @@ namespace Valbeno.MobileApp.Views
             TokenModel tokenModel = _apiServices.GetToken(null, null);
             if (tokenModel.IsActive)
             {
-                var smsResultModel = await _apiServices.GetSMSVeriy(tokenModel.PassSmsControl);
+                await _apiServices.GetSMSVeriy(tokenModel.PassSmsControl);
                 if (SMSResult.SmsResultModel.IsSuccess == false)
                 {
                     if (string.IsNullOrWhiteSpace(SMSResult.SmsResultModel.Result) == false)

@@ -20,12 +20,12 @@ namespace Valbeno.MobileApp.Views
             page.Title = "ŞUBELER";
             Detail = new NavigationPage(page);
             IsPresented = false;
-            ((IValbenoPage)page).InitPage();
+            page.InitPage();
 
             var navigationPage = Detail as NavigationPage;
             navigationPage.BarBackgroundColor = Color.FromHex("#003366");
             navigationPage.BarTextColor = Color.White;
-            navigationPage.IconImageSource = ImageSource.FromResource("Valbeno.MobileApp." + "Images.Hamburger.png");
+            navigationPage.IconImageSource = ImageSource.FromResource("Valbeno.MobileApp.Images.Hamburger.png");
         }
 
         void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -21,7 +21,7 @@ namespace Valbeno.MobileApp.Views
             BindingContext = new RootPageMasterViewModel();
             ListView = MenuItemsListView;
 
-            this.IconImageSource = ImageSource.FromResource("Valbeno.MobileApp." + "Images.Hamburger.png");
+            this.IconImageSource = ImageSource.FromResource("Valbeno.MobileApp.Images.Hamburger.png");
         }
 
         class RootPageMasterViewModel : INotifyPropertyChanged

@@ -49,10 +49,9 @@ namespace Valbeno.MobileApp.Views
 
             private void FillReports()
             {
-                // Blocks the constructor until the fetch finishes; the bool result is unused, and
-                // the list is read from the shared AuthorizedReports.Reports that the call is
-                // expected to fill.
-                var result = AsyncHelpers.RunSync<bool>(() => _apiServices.GetAuthorizedReports());
+                // Blocks the constructor until the fetch finishes; the list is read from the shared
+                // AuthorizedReports.Reports that the call fills.
+                AsyncHelpers.RunSync(() => _apiServices.GetAuthorizedReports());
 
                 foreach (AvailableMobileReportModel authorizedReport in AuthorizedReports.Reports)
                 {

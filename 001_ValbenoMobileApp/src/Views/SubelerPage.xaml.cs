@@ -69,7 +69,7 @@ namespace Valbeno.MobileApp.Views
         /// </summary>
         private async void LstSubeler_Refreshing(object sender, EventArgs e)
         {
-            var res = await GetSubeler();
+            await GetSubeler();
             lstSubeler.EndRefresh();
 
         }

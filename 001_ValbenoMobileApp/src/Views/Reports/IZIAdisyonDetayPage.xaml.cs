@@ -47,19 +47,17 @@ namespace Valbeno.MobileApp.Views.Reports
                 {
                     // Report 10 is requested from the branch in SubeId, with the bill id passed as
                     // its parameter.
-                    var GetAsistantList = await _apiServices.GetMobileReportResult<List<SubeIZIDetayModel>>(new CreateRequestWAModel()
+                    var sonuc = await _apiServices.GetMobileReportResult<List<SubeIZIDetayModel>>(new CreateRequestWAModel()
                     {
                         MobileReportId = 10,
                         Parameters = this.Adisyon.ADISYON_ID,
-                        SubeId = Convert.ToInt32(this.Adisyon.SubeId)
+                        SubeId = this.Adisyon.SubeId
                     });
-
-                    var res = GetAsistantList;
 
                     // Each SubeIZIDetayModel is copied field by field into an
                     // IziAdisyonAyrintiModel, the type whose rows the list template binds to. An
                     // empty result gives an empty list.
-                    var itemSource = res.Select(x => new IziAdisyonAyrintiModel()
+                    var itemSource = sonuc.Select(x => new IziAdisyonAyrintiModel()
                     {
                         ACIKLAMA = x.ACIKLAMA,
                         ADET = x.ADET,

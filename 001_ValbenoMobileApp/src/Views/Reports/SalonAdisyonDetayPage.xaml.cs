@@ -4,6 +4,7 @@ using Valbeno.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -36,7 +37,7 @@ namespace Valbeno.MobileApp.Views.Reports
             await GetSubeSalonDetayRapor();
         }
 
-        private async System.Threading.Tasks.Task<bool> GetSubeSalonDetayRapor()
+        private async Task<bool> GetSubeSalonDetayRapor()
         {
             using (UserDialogs.Instance.Loading("Şubeden Rapor Bekleniyor..."))
             {
@@ -61,7 +62,7 @@ namespace Valbeno.MobileApp.Views.Reports
                     lblAcilisZamani.Text = string.Format("{0}", Adisyon.AcilisZamani);
                     Title = string.Format("{0}", Adisyon.AdisyonAd);
                     lblPersonel.Text = string.Format("{0}", Adisyon.Personel);
-                    lblMusteri.Text = string.Format("{0}", Adisyon.Oturan.ToString());
+                    lblMusteri.Text = string.Format("{0}", Adisyon.Oturan);
                     // The total is summed from the mapped rows, not read from the service. For
                     // example, amounts 12.50 and 30 show "42.50 ₺" under "n", with separators from
                     // the current culture.
