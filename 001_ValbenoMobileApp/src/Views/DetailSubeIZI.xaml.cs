@@ -139,12 +139,12 @@ namespace Valbeno.MobileApp.Views
         private async void SubePicker_SelectedIndexChanged(object sender, EventArgs e)
         {
             var picker = (Picker)sender;
-            var subeGetir = picker.SelectedItem as SubeHasilatModel;
+            var subeHasilatModel = picker.SelectedItem as SubeHasilatModel;
             // This writes into the shared model passed in by the caller, so later requests use the
             // newly chosen branch. SelectedItem is assumed to be a SubeHasilatModel; otherwise the
             // next line throws.
-            _model.SubeHasilatModel.SubeId = subeGetir.SubeId;
-            Title = subeGetir.SubeAdi.ToUpper();
+            _model.SubeHasilatModel.SubeId = subeHasilatModel.SubeId;
+            Title = subeHasilatModel.SubeAdi.ToUpper();
             await GetRapor();
         }
 
