@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds everything, starts the stand-in web service (stubs/ApiServer) on 127.0.0.1:5121 in the background,
-# runs the app on the stand-in phone (003_ValbenoConsole) against it, and stops the service when the app ends.
+# runs the app on the stand-in phone (Valbeno.MobileApp.ConsoleHost) against it, and stops the service when the app ends.
 set -euo pipefail
 cd "$(dirname "$0")"
 build=$(dotnet build Valbeno.sln -nologo) || { echo "$build" >&2; exit 1; }
@@ -12,4 +12,4 @@ for _ in $(seq 1 100); do
   (exec 3<>/dev/tcp/127.0.0.1/5121) 2>/dev/null && break
   sleep 0.1
 done
-VALBENO_API_URL="$url" dotnet 003_ValbenoConsole/bin/Debug/net10.0/Valbeno.MobileApp.ConsoleHost.dll
+VALBENO_API_URL="$url" dotnet Valbeno.MobileApp.ConsoleHost/bin/Debug/net10.0/Valbeno.MobileApp.ConsoleHost.dll
